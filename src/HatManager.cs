@@ -330,7 +330,7 @@ public class HatManager : MonoBehaviour {
 		AudioScript.instance.playCashOpen ();
 		int hatSelected = -1;
 		while (hatSelected==-1) {
-			hatSelected = Random.Range (1, all2DHats.Count);
+			hatSelected = Random.Range (1, all2DHats.Count - 2);
 			Debug.Log ("hatselected=" + hatSelected);
 			if (checkHatBought (hatSelected) == true) {
 				hatSelected = -1;
