@@ -39,6 +39,7 @@ public class JobTests : GameTest
 
         Assert.Equal(GameManager.GameState.readytostart, game.currentGameState);
         Assert.Equal("Level: 2", ui.levelText.text);
+        Assert.Equal(1f, game.playerPart.localScale.x);
         Assert.Equal(2, PlayerPrefs.GetInt("level"));
         Assert.Contains("Google Play Games: score 2 reported", said);
         Assert.Contains("Analytics: level_complete", said);
@@ -141,7 +142,7 @@ public class JobTests : GameTest
         run("wait 1", "tap");
         Assert.True(shown(ui.hatsPanel));
         Assert.Equal("Hat Menu", ui.levelText.text);
-        Assert.Equal(GameManager.GameState.readytostart, game.currentGameState);
+        Assert.DoesNotContain("level_start", said);
     }
 
     [Fact]
@@ -217,6 +218,7 @@ public class JobTests : GameTest
         start();
         run("wait 1", "click Day1", "wait 2");
         Assert.Equal(SocialManager.Instance.day1_reward, player.currStars);
+        Assert.Contains("Sound: coin", said);
         Assert.Equal(1, PlayerPrefs.GetInt("daysloggedin"));
         Assert.DoesNotContain("daily reward", look());
 
@@ -267,8 +269,10 @@ public class JobTests : GameTest
         start();
         run("click HowToPlayButton", "wait 0.2");
         Assert.True(shown(ui.howtoplayPanel));
+        Assert.Equal(1f, ui.howtoplayText.color.a);
         run("click HowToPlayCloseButton", "wait 0.3");
         Assert.False(shown(ui.howtoplayPanel));
+        Assert.Equal(0f, ui.howtoplayText.color.a);
     }
 
     [Fact]
@@ -304,11 +308,12 @@ public class JobTests : GameTest
         PlayerPrefs.SetInt("stars", 3);
         start("--mode", "endless");
         GameManager first = game;
+        MenuManager menu = MenuManager.instance;
         run("click BackButton", "wait 0.1");
         Assert.NotSame(first, game);
         run("click RestartButton", "wait 0.1");
         Assert.Equal("3", ui.starText.text);
-        Assert.Equal(MenuManager.gamemode.endless, MenuManager.instance.currGameMode);
+        Assert.Same(menu, MenuManager.instance);
         Assert.Equal(GameManager.GameState.readytostart, game.currentGameState);
     }
 
