@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        Directory.Delete(folder, true);
         Assert.Empty(Host.errors);
     }
 

@@ -210,6 +210,9 @@ public class JobTests : GameTest
         Assert.Contains("ironSource: banner hidden", said);
         Assert.Equal(0f, ui.buyIAPButton.localScale.x);
         Assert.Contains("Not supported on this platform", playerLog);
+        int from = said.Length;
+        start();
+        Assert.DoesNotContain("banner loaded", said.Substring(from));
     }
 
     [Fact]

@@ -11,7 +11,7 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset, Linear, InQuad, OutQuad, InOutQuad, InExpo, OutExpo
+        OutQuad, InOutQuad, InExpo, OutExpo
     }
 
     public class Tween
@@ -46,8 +46,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < .5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
                 case Ease.InExpo: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
                 case Ease.OutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);

@@ -62,11 +62,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj, float t = 0f)
         {
             if (!isNull(obj))
@@ -182,10 +177,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Component> components = new List<Component>();
         [NonSerialized] internal bool keptOnLoad;
         [NonSerialized] internal bool isAsset;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
@@ -335,11 +326,6 @@ namespace UnityEngine
         {
             get { return m_gameObject.name; }
             set { m_gameObject.name = value; }
-        }
-
-        public string tag
-        {
-            get { return m_gameObject.tag; }
         }
 
         public T GetComponent<T>()

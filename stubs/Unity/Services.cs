@@ -34,8 +34,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, LeftArrow, RightArrow, UpArrow, DownArrow,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
+        LeftArrow, RightArrow, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6
     }
 
     public static class Input
@@ -68,7 +67,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer
+        OSXPlayer, WindowsPlayer, IPhonePlayer, LinuxPlayer
     }
 
     public static class Application
@@ -136,11 +135,6 @@ namespace UnityEngine
         static PlayerPrefs()
         {
             load();
-        }
-
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
         }
 
         public static int GetInt(string key, int defaultValue = 0)

@@ -103,12 +103,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
-        {
-            Vector3 p = Quaternion.Euler(0f, 0f, m_localEulerAngles.z) * Vector3.Scale(point, m_localScale) + m_localPosition;
-            return m_parent != null ? m_parent.TransformPoint(p) : p;
-        }
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = (m_parent != null ? m_parent.InverseTransformPoint(position) : position) - m_localPosition;
