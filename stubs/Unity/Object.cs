@@ -95,12 +95,15 @@ namespace UnityEngine
         {
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            bool loading = Host.loading;
+            Host.loading = true;
             GameObject copy = cloneHierarchy(source, map);
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 copyFields(pair.Key, pair.Value, map);
             }
             copy.transform.SetParent(parent);
+            Host.loading = loading;
             Host.awaken(copy);
             return (T)map[original];
         }
