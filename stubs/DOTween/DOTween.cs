@@ -161,19 +161,19 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         // A tween of a value from where it is when the tween starts to where it ends.
-        static Tweener to<V>(object target, Func<V> get, Action<V> set, V end, Func<V, V, float, V> lerp, float duration)
+        static Tweener to<V>(object target, Func<V> get, Action<V> set, V end, Func<V, V, float, V> between, float duration)
         {
             Tweener t = new Tweener { target = target, duration = duration };
             V from = default(V);
             t.startup = () => from = get();
-            t.apply = e => set(lerp(from, end, e));
+            t.apply = e => set(between(from, end, e));
             return DOTween.add(t);
         }
 
         static Tweener move(Transform target, Vector3 end, bool x, bool y, bool z, float duration)
         {
             return to(target, () => target.localPosition, v => target.localPosition = v, end, (a, b, e) =>
-                new Vector3(x ? a.x + (b.x - a.x) * e : target.localPosition.x, y ? a.y + (b.y - a.y) * e : target.localPosition.y, z ? a.z + (b.z - a.z) * e : target.localPosition.z), duration);
+                new Vector3(x ? lerp(a.x, b.x, e) : target.localPosition.x, y ? lerp(a.y, b.y, e) : target.localPosition.y, z ? lerp(a.z, b.z, e) : target.localPosition.z), duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -183,7 +183,7 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return to(target, () => target.localScale.x, v => target.localScale = new Vector3(v, target.localScale.y, target.localScale.z), endValue, (a, b, e) => a + (b - a) * e, duration);
+            return to(target, () => target.localScale.x, v => target.localScale = new Vector3(v, target.localScale.y, target.localScale.z), endValue, lerp, duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
@@ -225,14 +225,34 @@ namespace DG.Tweening
             return to(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, Vector2.LerpUnclamped, duration);
         }
 
+        static float lerp(float a, float b, float e)
+        {
+            return a + (b - a) * e;
+        }
+
+        static Tweener colour(object target, Func<Color> get, Action<Color> set, Color endValue, float duration)
+        {
+            return to(target, get, set, endValue, Color.LerpUnclamped, duration);
+        }
+
+        // Moves only the alpha of a colour.
+        static Tweener fade(object target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        {
+            return to(target, () => get().a, a =>
+            {
+                Color c = get();
+                set(new Color(c.r, c.g, c.b, a));
+            }, endValue, lerp, duration);
+        }
+
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
-            return to(target, () => target.color, v => target.color = v, endValue, Color.LerpUnclamped, duration);
+            return colour(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            return to(target, () => target.color.a, v => target.color = new Color(target.color.r, target.color.g, target.color.b, v), endValue, (a, b, e) => a + (b - a) * e, duration);
+            return fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOGradientColor(this Image target, Gradient gradient, float duration)
@@ -242,22 +262,22 @@ namespace DG.Tweening
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
-            return to(target, () => target.color, v => target.color = v, endValue, Color.LerpUnclamped, duration);
+            return colour(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return to(target, () => target.color.a, v => target.color = new Color(target.color.r, target.color.g, target.color.b, v), endValue, (a, b, e) => a + (b - a) * e, duration);
+            return fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOColor(this Material target, Color endValue, float duration)
         {
-            return to(target, () => target.color, v => target.color = v, endValue, Color.LerpUnclamped, duration);
+            return colour(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this Material target, float endValue, float duration)
         {
-            return to(target, () => target.color.a, v => target.color = new Color(target.color.r, target.color.g, target.color.b, v), endValue, (a, b, e) => a + (b - a) * e, duration);
+            return fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static int DOKill(this UnityEngine.Object target, bool complete = false)
