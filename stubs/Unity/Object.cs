@@ -79,7 +79,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Component
         {
             List<T> found = new List<T>();
-            foreach (GameObject go in Host.sceneObjects(true))
+            foreach (GameObject go in Host.sceneObjects())
             {
                 found.AddRange(go.components.FindAll(c => c is T).ConvertAll(c => (T)c));
             }
@@ -269,33 +269,25 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
+            List<GameObject> all = new List<GameObject>();
+            Host.gather(this, all);
             List<T> found = new List<T>();
-            collect(this, found);
-            return found.ToArray();
-        }
-
-        static void collect<T>(GameObject go, List<T> found)
-        {
-            if (!go.activeSelf)
+            foreach (GameObject go in all)
             {
-                return;
-            }
-            foreach (Component c in go.components)
-            {
-                if (c is T t && !c.destroyed)
+                foreach (Component c in go.components)
                 {
-                    found.Add(t);
+                    if (c is T t && !c.destroyed)
+                    {
+                        found.Add(t);
+                    }
                 }
             }
-            foreach (Transform child in go.transform)
-            {
-                collect(child.gameObject, found);
-            }
+            return found.ToArray();
         }
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in Host.sceneObjects(true))
+            foreach (GameObject go in Host.sceneObjects())
             {
                 if (go.name == name)
                 {
@@ -307,7 +299,7 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Host.sceneObjects(true).FindAll(go => go.tag == tag).ToArray();
+            return Host.sceneObjects().FindAll(go => go.tag == tag).ToArray();
         }
     }
 
