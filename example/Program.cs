@@ -57,12 +57,12 @@ public static class Game
             case "click":
                 click(rest);
                 break;
-            case "key":
-                Input.hostKeyUp(Enum.Parse<KeyCode>(rest, true));
+            case "key" when Enum.TryParse(rest, true, out KeyCode key):
+                Input.hostKeyUp(key);
                 Host.Frame();
                 break;
-            case "wait":
-                Host.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+            case "wait" when float.TryParse(rest, CultureInfo.InvariantCulture, out float seconds):
+                Host.Run(seconds);
                 break;
             case "pause":
                 Host.OnApplicationPause(true);

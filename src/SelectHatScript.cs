@@ -13,10 +13,13 @@ public class SelectHatScript : MonoBehaviour
     {
         if (isSelectable && !HatManager.instance.isHatAnimating)
         {
-            //the buy entry is the second in the list
+            //the buy entry is the second in the list, and buys only while the stars pay for a hat
             if (transform == UIManager.instance.hatSelectContent.GetChild(1))
             {
-                HatManager.instance.buyHat();
+                if (PlayerManager.instance.currStars >= HatManager.instance.costPerHat)
+                {
+                    HatManager.instance.buyHat();
+                }
             }
             else
             {

@@ -163,6 +163,10 @@ public class JobTests : GameTest
         Assert.Contains("Analytics: purchase_hat", said);
         Assert.Contains("Sound: party horn", said);
 
+        run("click BuyHat", "wait 9");
+        Assert.Equal(0, player.currStars);
+        Assert.Equal("0," + player.currHat, PlayerPrefs.GetString("hatsbought"));
+
         run("click original", "wait 1");
         Assert.Equal(0, PlayerPrefs.GetInt("hat"));
         Assert.Equal("original", HatManager.instance.hatParent.transform.GetChild(0).name);
