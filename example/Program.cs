@@ -27,7 +27,7 @@ public static class Game
         Scene.is3D = false;
         for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "--mode")
+            if (args[i] == "--mode" && i + 1 < args.Length)
             {
                 Scene.mode = args[++i];
             }
@@ -35,9 +35,9 @@ public static class Game
             {
                 Scene.is3D = true;
             }
-            else if (args[i] == "--seed")
+            else if (args[i] == "--seed" && i + 1 < args.Length && int.TryParse(args[++i], out int seed))
             {
-                UnityEngine.Random.InitState(int.Parse(args[++i]));
+                UnityEngine.Random.InitState(seed);
             }
         }
         Host.scenes[0] = Scene.build;

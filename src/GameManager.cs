@@ -337,7 +337,7 @@ public class GameManager : MonoBehaviour
         else
             positiveAngle = new Vector3(0, 0, -1);
 
-        LeanTween.rotateAroundLocal(playerPart.gameObject, positiveAngle, playerPart.rotation.z + 360, currentSpeed);
+        LeanTween.rotateAroundLocal(playerPart.gameObject, positiveAngle, 360, currentSpeed);
 
         return;
 
@@ -424,7 +424,7 @@ public class GameManager : MonoBehaviour
         float randomValue = 0;
         if (goalStar.enabled)
         {
-            randomValue = randomGoalOffset_noStar;
+            randomValue = randomGoalOffset_star;
         }
         else
         {
@@ -756,7 +756,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        float actualDifference = Mathf.Abs(goalAngle - playerAngle);
+        float actualDifference = Mathf.Abs(Mathf.DeltaAngle(playerAngle, goalAngle));
         Debug.Log("goalangle=" + goalAngle + " playerangle=" + playerAngle + " ACTUALANGLE=" + actualDifference + " CHECKANGLE=" + checkBuffer);
         if (actualDifference <= checkBuffer)
         {
@@ -768,7 +768,7 @@ public class GameManager : MonoBehaviour
         {
 
             goalAngle = convertAnglesToPosAndNeg(starGoal.transform.localEulerAngles.z);
-            actualDifference = Mathf.Abs(goalAngle - playerAngle);
+            actualDifference = Mathf.Abs(Mathf.DeltaAngle(playerAngle, goalAngle));
             if (actualDifference <= checkBuffer)
             {
                 correctTap = true;
@@ -799,7 +799,7 @@ public class GameManager : MonoBehaviour
                 goalAngle = convertAnglesToPosAndNeg(goalPart.localEulerAngles.z);
             }
 
-            float actualDifference = Mathf.Abs(goalAngle - playerAngle);
+            float actualDifference = Mathf.Abs(Mathf.DeltaAngle(playerAngle, goalAngle));
 
             if (actualDifference <= 15 && currentLevel == 1)
             {

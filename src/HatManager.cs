@@ -544,9 +544,9 @@ public class HatManager : MonoBehaviour {
 
 	public void scrollToChildIsCenter(int childNum,float timeToScroll){
 		Debug.Log ("scroll to child "+childNum);
-		isHatAnimating = true;
         float currXpos = UIManager.instance.hatSelectContent.GetChild(childNum).localPosition.x;
         float adjust = UIManager.instance.hatSelectContent.GetChild(1).localPosition.x;
+		isHatAnimating = true;
         float xpos = -(currXpos-adjust+scrollXAdjust);
 		UIManager.instance.hatSelectContent.DOLocalMoveX (xpos, timeToScroll).SetEase (Ease.InOutQuad).OnComplete(()=>{
 			isHatAnimating=false;

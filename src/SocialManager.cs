@@ -4,6 +4,7 @@ using UnityEngine;
 using Facebook.Unity;
 using System;
 using System.IO;
+using System.Globalization;
 using TwitterKit.Unity;
 using GooglePlayGames;
 using UnityEngine.SocialPlatforms;
@@ -140,6 +141,10 @@ public class SocialManager : MonoBehaviour, IStoreListener
         }, (error) =>
         {
             Debug.LogError(error.GenerateErrorReport());
+            if (GameManager.instance.is2D)
+            {
+                PlayerManager.instance.checkLoginReward();
+            }
         });
     }
 
@@ -149,27 +154,27 @@ public class SocialManager : MonoBehaviour, IStoreListener
         {
             if (result.Data.ContainsKey("chance_of_star_appearing"))
             {
-                GameManager.instance.chanceOfGoalStar = float.Parse(result.Data["chance_of_star_appearing"]);
+                GameManager.instance.chanceOfGoalStar = float.Parse(result.Data["chance_of_star_appearing"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("check_Buffer"))
             {
-                GameManager.instance.checkBuffer = float.Parse(result.Data["check_Buffer"]);
+                GameManager.instance.checkBuffer = float.Parse(result.Data["check_Buffer"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("percent_level_complete_for_continuead"))
             {
-                GameManager.instance.percentForContinue = float.Parse(result.Data["percent_level_complete_for_continuead"]);
+                GameManager.instance.percentForContinue = float.Parse(result.Data["percent_level_complete_for_continuead"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("percent_level_complete_for_freegiftad"))
             {
-                GameManager.instance.percentForFreeGift = float.Parse(result.Data["percent_level_complete_for_freegiftad"]);
+                GameManager.instance.percentForFreeGift = float.Parse(result.Data["percent_level_complete_for_freegiftad"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("chance_of_freegiftad"))
             {
-                GameManager.instance.chanceForFreeGift = float.Parse(result.Data["chance_of_freegiftad"]);
+                GameManager.instance.chanceForFreeGift = float.Parse(result.Data["chance_of_freegiftad"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("min_level_for_freegiftad"))
@@ -199,7 +204,7 @@ public class SocialManager : MonoBehaviour, IStoreListener
 
             if (result.Data.ContainsKey("seconds_to_show_interstitial"))
             {
-                GameManager.instance.secondsToShowInterstitial = float.Parse(result.Data["seconds_to_show_interstitial"]);
+                GameManager.instance.secondsToShowInterstitial = float.Parse(result.Data["seconds_to_show_interstitial"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("gift_payout"))
@@ -214,7 +219,7 @@ public class SocialManager : MonoBehaviour, IStoreListener
 
             if (result.Data.ContainsKey("version_number"))
             {
-                versionNum = float.Parse(result.Data["version_number"]);
+                versionNum = float.Parse(result.Data["version_number"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("day1_coin_reward"))
@@ -234,47 +239,47 @@ public class SocialManager : MonoBehaviour, IStoreListener
 
             if (result.Data.ContainsKey("base_speed"))
             {
-                GameManager.instance.baseSpeed = float.Parse(result.Data["base_speed"]);
+                GameManager.instance.baseSpeed = float.Parse(result.Data["base_speed"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("level_speed_increment"))
             {
-                GameManager.instance.levelSpeedIncrement = float.Parse(result.Data["level_speed_increment"]);
+                GameManager.instance.levelSpeedIncrement = float.Parse(result.Data["level_speed_increment"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("level_one_speed"))
             {
-                GameManager.instance.levelOneSpeed = float.Parse(result.Data["level_one_speed"]);
+                GameManager.instance.levelOneSpeed = float.Parse(result.Data["level_one_speed"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("level_to_lower_speed_curve"))
             {
-                GameManager.instance.levelToLowerSpeedCurve = float.Parse(result.Data["level_to_lower_speed_curve"]);
+                GameManager.instance.levelToLowerSpeedCurve = float.Parse(result.Data["level_to_lower_speed_curve"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("lower_speed_curve_base"))
             {
-                GameManager.instance.lowerSpeedCurveBase = float.Parse(result.Data["lower_speed_curve_base"]);
+                GameManager.instance.lowerSpeedCurveBase = float.Parse(result.Data["lower_speed_curve_base"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("base_Goal_Distance"))
             {
-                GameManager.instance.baseGoalDistance = float.Parse(result.Data["base_Goal_Distance"]);
+                GameManager.instance.baseGoalDistance = float.Parse(result.Data["base_Goal_Distance"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("current_Level_Offset"))
             {
-                GameManager.instance.currentLevelOffset = float.Parse(result.Data["current_Level_Offset"]);
+                GameManager.instance.currentLevelOffset = float.Parse(result.Data["current_Level_Offset"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("random_Goal_Offset_noStar"))
             {
-                GameManager.instance.randomGoalOffset_noStar = float.Parse(result.Data["random_Goal_Offset_noStar"]);
+                GameManager.instance.randomGoalOffset_noStar = float.Parse(result.Data["random_Goal_Offset_noStar"], CultureInfo.InvariantCulture);
             }
 
             if (result.Data.ContainsKey("random_Goal_Offset_star"))
             {
-                GameManager.instance.randomGoalOffset_star = float.Parse(result.Data["random_Goal_Offset_star"]);
+                GameManager.instance.randomGoalOffset_star = float.Parse(result.Data["random_Goal_Offset_star"], CultureInfo.InvariantCulture);
             }
 
             if (GameManager.instance.is2D)
@@ -296,6 +301,7 @@ public class SocialManager : MonoBehaviour, IStoreListener
         if (Instance != null && Instance != this)
         {
             Destroy(this.gameObject);
+            return;
         }
         else
         {
@@ -640,6 +646,13 @@ public class SocialManager : MonoBehaviour, IStoreListener
 
     void OnDisable()
     {
+        IronSourceEvents.onInterstitialAdReadyEvent -= InterstitialAdReadyEvent;
+        IronSourceEvents.onInterstitialAdLoadFailedEvent -= InterstitialAdLoadFailedEvent;
+        IronSourceEvents.onInterstitialAdShowSucceededEvent -= InterstitialAdShowSucceededEvent;
+        IronSourceEvents.onInterstitialAdShowFailedEvent -= InterstitialAdShowFailedEvent;
+        IronSourceEvents.onInterstitialAdClickedEvent -= InterstitialAdClickedEvent;
+        IronSourceEvents.onInterstitialAdOpenedEvent -= InterstitialAdOpenedEvent;
+        IronSourceEvents.onInterstitialAdClosedEvent -= InterstitialAdClosedEvent;
     }
 
     public void OnNativeExceptionReceivedFromSDK(string message)
@@ -898,12 +911,14 @@ public class SocialManager : MonoBehaviour, IStoreListener
     public void YesToFreeGift()
     {
         isFreeGift = true;
+        isContinue = false;
         showRewardAd();
     }
 
     public void YesToContinue()
     {
         isContinue = true;
+        isFreeGift = false;
         showRewardAd();
     }
 

@@ -171,6 +171,9 @@ public class JobTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("hat"));
         Assert.Equal("original", HatManager.instance.hatParent.transform.GetChild(0).name);
         Assert.Contains("Analytics: hat_selected", said);
+
+        run("click HatsButton", "wait 1", "click HatsButton", "wait 1");
+        Assert.True(shown(ui.hatsPanel));
     }
 
     [Fact]
@@ -198,6 +201,11 @@ public class JobTests : GameTest
         run("click LevelDownButton", "click LevelDownButton", "click SettingsButton", "wait 0.5");
         Assert.Equal("Level: 2", ui.levelText.text);
         Assert.Equal(2, game.currentLevel);
+
+        run("tap", "click SettingsButton", "wait 0.5");
+        Assert.False(shown(ui.settingsPanel));
+        run("wait 0.1", "tap", "wait 1", "tap", "click SettingsButton", "wait 0.5");
+        Assert.True(shown(ui.settingsPanel));
     }
 
     [Fact]
@@ -285,6 +293,7 @@ public class JobTests : GameTest
     [Fact]
     public void title_data_overrides_the_scene_values()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         string file = Path.Combine(folder, "titledata.json");
         File.WriteAllText(file, "{\"check_Buffer\": \"4\", \"cost_per_hat\": \"15\", \"gift_payout\": \"3\", \"day1_coin_reward\": \"11\", \"base_speed\": \"2.5\", \"min_level_for_continuead\": \"7\"}");
         System.Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", file);
@@ -322,6 +331,12 @@ public class JobTests : GameTest
         Assert.Equal("3", ui.starText.text);
         Assert.Same(menu, MenuManager.instance);
         Assert.Equal(GameManager.GameState.readytostart, game.currentGameState);
+
+        SocialManager.Instance.requestInterstitialAd();
+        SocialManager.Instance.showInterstitialAd();
+        run("wait 0.5");
+        Assert.Contains("interstitial DefaultInterstitial shown", said);
+        Assert.Empty(Host.errors);
     }
 
     [Fact]

@@ -7,15 +7,16 @@ using Xunit;
 public class RuleTests : GameTest
 {
     [Theory]
-    [InlineData(9.5f, true)]
-    [InlineData(10.5f, false)]
-    public void a_tap_counts_within_checkBuffer_of_the_goal_and_a_goal_star_gives_a_star(float offGoal, bool counts)
+    [InlineData(100f, 9.5f, true)]
+    [InlineData(100f, 10.5f, false)]
+    [InlineData(178f, 4f, true)]
+    public void a_tap_counts_within_checkBuffer_of_the_goal_and_a_goal_star_gives_a_star(float bar, float offGoal, bool counts)
     {
         PlayerPrefs.SetInt("level", 3);
         start();
         run("tap");
-        game.playerPart.localEulerAngles = new Vector3(0f, 0f, 100f);
-        game.goalPart.localEulerAngles = new Vector3(0f, 0f, 100f + offGoal);
+        game.playerPart.localEulerAngles = new Vector3(0f, 0f, bar);
+        game.goalPart.localEulerAngles = new Vector3(0f, 0f, bar + offGoal);
         game.goalStar.enabled = true;
         run("tap");
         Assert.Equal(counts ? 1 : 0, game.currentCorrectTaps);
@@ -23,10 +24,13 @@ public class RuleTests : GameTest
         Assert.Equal(counts ? 1 : 0, PlayerPrefs.GetInt("stars"));
     }
 
-    [Fact]
-    public void the_bar_passing_the_goal_loses()
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(158f)]
+    public void the_bar_passing_the_goal_loses(float bar)
     {
         start();
+        game.playerPart.localEulerAngles = new Vector3(0f, 0f, game.isClockwise ? bar : -bar);
         run("tap");
         float ahead = game.isClockwise ? 20f : -20f;
         game.goalPart.localEulerAngles = new Vector3(0f, 0f, game.playerPart.localEulerAngles.z + ahead);
@@ -35,6 +39,7 @@ public class RuleTests : GameTest
             Host.Frame();
         }
         Assert.Equal(GameManager.GameState.menu, game.currentGameState);
+        Assert.True(Mathf.Abs(Mathf.DeltaAngle(game.goalPart.localEulerAngles.z, game.playerPart.localEulerAngles.z)) > game.checkBuffer);
         Assert.False(ui.tapButton.isActive);
         run("wait 0.5");
         Assert.True(ui.tapButton.isActive);
@@ -153,13 +158,16 @@ public class RuleTests : GameTest
     [Fact]
     public void every_colour_theme_is_parsed()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         start();
         ColorScheme.gameTheme[] themes = ui.actualColorScheme.allThemes;
         Assert.Equal(31, themes.Length);
         Assert.Equal(new Color(27 / 255f, 188 / 255f, 155 / 255f), themes[0].bgNormal);
         Assert.Equal(new Color(162 / 255f, 162 / 255f, 162 / 255f), themes[20].goalCircle);
-        Assert.Equal(0.86274509803922f, themes[21].textColor.r);
-        Assert.Equal(new Color(0.93333333333333f, 0.8f, 0.24705882352941f), themes[21].bgWrong);
+        Assert.Equal(0.41402533949075f, themes[21].bgNormal.r);
+        Assert.Equal(Color.white, themes[21].textColor);
+        Assert.Equal(new Color(0.86274509803922f, 0.36470588235294f, 0.36470588235294f), themes[21].bgWrong);
+        Assert.Equal(new Color(0.93333333333333f, 0.8f, 0.24705882352941f), themes[21].goalCircle);
     }
 
     [Fact]
