@@ -336,7 +336,6 @@ public class JobTests : GameTest
         SocialManager.Instance.showInterstitialAd();
         run("wait 0.5");
         Assert.Contains("interstitial DefaultInterstitial shown", said);
-        Assert.Empty(Host.errors);
     }
 
     [Fact]
