@@ -55,7 +55,7 @@ public class AudioScript : MonoBehaviour
         audioSource.PlayOneShot(partyHornClip);
     }
 
-    public IEnumerator playerMultipleCoins(int times)
+    public IEnumerator playMultipleCoins(int times)
     {
         for (int i = 0; i < times; i++)
         {

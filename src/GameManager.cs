@@ -883,9 +883,9 @@ public class GameManager : MonoBehaviour
     }
 
 
-    public void newLevel(int levelText)
+    public void newLevel(int level)
     {
-        currentLevel = levelText;
+        currentLevel = level;
         isPassedGoal = false;
         currentGameState = GameState.game;
         if (MenuManager.instance != null)

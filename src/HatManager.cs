@@ -314,12 +314,12 @@ public class HatManager : MonoBehaviour {
     }
 
 	void buyingScrollToPosition(int positionHat, float timeToScroll){
-		float heydestination = -((positionHat + 1) * 550f);
+		float destination = -((positionHat + 1) * 550f);
 		if (GameManager.instance.is2D) {
 			if (positionHat >= all2DHats.Count) {
 				positionHat = all2DHats.Count - 1;
 			}
-			heydestination += all2DHats [positionHat].GetComponent<LockTopScript> ().xAdjust;
+			destination += all2DHats [positionHat].GetComponent<LockTopScript> ().xAdjust;
 		}
 	}
 

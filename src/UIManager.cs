@@ -204,7 +204,7 @@ public class UIManager : MonoBehaviour
 		if (isCoinReward)
 		{
 			StartCoroutine(AnimationManager.instance.animateIncreasePlayerStar(coinReward));
-			StartCoroutine(AudioScript.instance.playerMultipleCoins(10));
+			StartCoroutine(AudioScript.instance.playMultipleCoins(10));
 			instance.allRewardButtons[rewardID-1].triggerStarReward();
 
 			yield return new WaitForSeconds(1.2f);
@@ -653,12 +653,12 @@ public class UIManager : MonoBehaviour
 
 				thisThemeText = thisThemeText.Replace("{{", string.Empty);
 				thisThemeText = thisThemeText.Replace("}}", string.Empty);
-				string[] allThemesTextHalf = thisThemeText.Split('|');
-				for (int j = 0; j < allThemesTextHalf.Length; j++)
+				string[] allColorsText = thisThemeText.Split('|');
+				for (int j = 0; j < allColorsText.Length; j++)
 				{
-					Color thisActualHalfColor = Color.white;
-					string thisHalfPart = allThemesTextHalf[j]; 					
-					string[] allParts = thisHalfPart.Split(',');
+					Color thisColor = Color.white;
+					string thisColorText = allColorsText[j]; 					
+					string[] allParts = thisColorText.Split(',');
 					float x = 0f, y = 0f, z = 0f;
 					for (int k = 0; k < allParts.Length; k++)
 					{
@@ -697,34 +697,34 @@ public class UIManager : MonoBehaviour
 						}
 					}
 
-					thisActualHalfColor = new Color(x, y, z);
+					thisColor = new Color(x, y, z);
 					if (j == 0)
 					{
-						thisTheme.bgNormal = thisActualHalfColor;
+						thisTheme.bgNormal = thisColor;
 					}
 					else if (j == 1)
 					{
-						thisTheme.lockTop = thisActualHalfColor;
+						thisTheme.lockTop = thisColor;
 					}
 					else if (j == 2)
 					{
-						thisTheme.lockBody = thisActualHalfColor;
+						thisTheme.lockBody = thisColor;
 					}
 					else if (j == 3)
 					{
-						thisTheme.playerBar = thisActualHalfColor;
+						thisTheme.playerBar = thisColor;
 					}
 					else if (j == 4)
 					{
-						thisTheme.textColor = thisActualHalfColor;
+						thisTheme.textColor = thisColor;
 					}
 					else if (j == 5)
 					{
-						thisTheme.bgWrong = thisActualHalfColor;
+						thisTheme.bgWrong = thisColor;
 					}
 					else if (j == 6)
 					{
-						thisTheme.goalCircle = thisActualHalfColor;
+						thisTheme.goalCircle = thisColor;
 					}
 				}
 			targetScheme.allThemes[i] = thisTheme;
