@@ -454,8 +454,7 @@ public class GameManager : MonoBehaviour
     //for sequence only
     public void repickFirstLocation()
     {
-        float randomValue = 0;
-        randomValue = randomGoalOffset_star;
+        float randomValue = randomGoalOffset_star;
 
         float goalOffset = UnityEngine.Random.value * randomValue;
 
@@ -510,13 +509,10 @@ public class GameManager : MonoBehaviour
 
 
         //find new goal position
-        float goalPosition = 0;
-
-        bool passedGoalCheck = false;
-        goalPosition = setGoalLocation();
+        float goalPosition = setGoalLocation();
 
 
-        passedGoalCheck = checkGoalLocation();
+        checkGoalLocation();
 
         return goalPosition;
     }
@@ -938,13 +934,13 @@ public class GameManager : MonoBehaviour
             {
                 //now we're checking, 1 . second "continuee"
                 int numFailsToShow = 0;
-                if (numOfFails >= numFailsToShow && !seenAContinue && currentLevel >= minLevelForContinue && ( (float)currentCorrectTaps * 1f / ((float)currentLevel * 1f) >= percentForContinue))
+                if (numOfFails >= numFailsToShow && !seenAContinue && currentLevel >= minLevelForContinue && ( (float)currentCorrectTaps / currentLevel >= percentForContinue))
                 {
                     UIManager.instance.showContinue();
                     seenAContinue = true;
                     numOfFails = 0;
                 } //if You completed greater than 40 percent ,and have not seen a continue
-                else if (numOfFails >= minNumberOfFailsForFreeGift && currentLevel >= minLevelForFreeGift && !seenAContinue && Random.Range(0f, 1f) <= chanceForFreeGift && ((float)currentCorrectTaps * 1f / ((float)currentLevel * 1f) >= percentForFreeGift))
+                else if (numOfFails >= minNumberOfFailsForFreeGift && currentLevel >= minLevelForFreeGift && !seenAContinue && Random.Range(0f, 1f) <= chanceForFreeGift && ((float)currentCorrectTaps / currentLevel >= percentForFreeGift))
                 {
                     UIManager.instance.showFreeGift();
                     numOfFails = 0;
@@ -1000,11 +996,7 @@ public class GameManager : MonoBehaviour
 
     public float getPercentCompleted()
     {
-        float percentage = 0;
-
-        percentage = ((float)currentCorrectTaps * 1f / ((float)currentLevel * 1f));
-
-        return percentage;
+        return (float)currentCorrectTaps / currentLevel;
     }
 
     IEnumerator generateGoals()
@@ -1082,9 +1074,7 @@ public class GameManager : MonoBehaviour
 
     float getRandomGoalAngle()
     {
-        float randomNum = 0;
-
-        randomNum = -1;
+        float randomNum = -1;
 
         while(randomNum == -1)
         { 

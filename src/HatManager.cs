@@ -300,7 +300,7 @@ public class HatManager : MonoBehaviour {
 				if (oneHat.GetComponent<SelectHatScript> ().myHatIndex == hatID) {
 					Debug.Log ("found hat, changing from unbought to bought...hatid=" + hatID);
 					// prepare animation
-					Sequence sq = DOTween.Sequence ()
+					DOTween.Sequence ()
 						.Append (oneHat.GetComponent<RectTransform> ().DOScale (0, 0.2f).SetEase (Ease.OutExpo).OnComplete (() => {
 							oneHat.GetComponent<SelectHatScript> ().actualHatImage.color = Color.white;
 						}))
@@ -431,7 +431,6 @@ public class HatManager : MonoBehaviour {
 	}
 
 	public bool checkIfAllHatsBought(){
-		bool tr = false;
 		string[] hatBoughtList = PlayerManager.instance.hatsBought.Split (',');
 		int hatsbought = hatBoughtList.Length;
 		for (int i=0;i<hatBoughtList.Length;i++){
@@ -442,10 +441,7 @@ public class HatManager : MonoBehaviour {
 				hatsbought--;
 			}
 		}
-		if (hatsbought == (all2DHats.Count-2)) {
-			tr = true;
-		}
-		return tr;
+		return hatsbought == (all2DHats.Count-2);
 	}
 
 	public void changeHat(int changeHatIndex,bool noTransit=false){
@@ -535,7 +531,7 @@ public class HatManager : MonoBehaviour {
 					if (hatParent.transform.childCount>0){
 						Destroy(hatParent.transform.GetChild(0).gameObject);
 					}
-					GameObject created = Instantiate (toUse [i], hatParent.transform);
+					Instantiate (toUse [i], hatParent.transform);
 					break;
 				}
 			}

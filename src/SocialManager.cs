@@ -353,7 +353,6 @@ public class SocialManager : MonoBehaviour, IStoreListener
 
     void RewardedVideoAvailabilityChangedEvent(bool available)
     {
-        bool rewardedVideoAvailability = available;
     }
     void RewardedVideoAdStartedEvent() { }
     void RewardedVideoAdEndedEvent() { }
@@ -759,8 +758,7 @@ public class SocialManager : MonoBehaviour, IStoreListener
     public void reportDailyClaims()
     {
         string eventName = "daily_reward";
-        Dictionary<string, object> parameters = new Dictionary<string, object>();
-        parameters = new Dictionary<string, object>() {
+        var parameters = new Dictionary<string, object>() {
                 { "current_level", GameManager.instance.currentLevel },
                 { "player_coins", PlayerManager.instance.currStars },
                 { "num_of_hats_bought", PlayerManager.instance.numOfHatsBought() },
@@ -966,20 +964,12 @@ public class SocialManager : MonoBehaviour, IStoreListener
 
     public bool hasInterstitialAd()
     {
-        bool returnVal = false;
-
-        returnVal = IronSource.Agent.isInterstitialReady();
-
-        return returnVal;
+        return IronSource.Agent.isInterstitialReady();
     }
 
     public bool hasRewardAd()
     {
-        bool returnVal = false;
-
-        returnVal = IronSource.Agent.isRewardedVideoAvailable();
-
-        return returnVal;
+        return IronSource.Agent.isRewardedVideoAvailable();
     }
 
     void InitCallback()

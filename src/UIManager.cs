@@ -177,7 +177,7 @@ public class UIManager : MonoBehaviour
 		if (rewardID == 1)
 		{
 			isCoinReward = true;
-			coinReward = (int)SocialManager.Instance.day1_reward;
+			coinReward = SocialManager.Instance.day1_reward;
 		}
 		else if (rewardID == 2)
 		{
@@ -187,12 +187,12 @@ public class UIManager : MonoBehaviour
 		else if (rewardID == 3)
 		{
 			isCoinReward = true;
-			coinReward = (int)SocialManager.Instance.day3_reward;
+			coinReward = SocialManager.Instance.day3_reward;
 		}
 		else if (rewardID == 4)
 		{
 			isCoinReward = true;
-			coinReward = (int)SocialManager.Instance.day4_reward;
+			coinReward = SocialManager.Instance.day4_reward;
 		}
 		else if (rewardID == 5)
 		{
@@ -656,7 +656,6 @@ public class UIManager : MonoBehaviour
 				string[] allColorsText = thisThemeText.Split('|');
 				for (int j = 0; j < allColorsText.Length; j++)
 				{
-					Color thisColor = Color.white;
 					string thisColorText = allColorsText[j]; 					
 					string[] allParts = thisColorText.Split(',');
 					float x = 0f, y = 0f, z = 0f;
@@ -697,7 +696,7 @@ public class UIManager : MonoBehaviour
 						}
 					}
 
-					thisColor = new Color(x, y, z);
+					Color thisColor = new Color(x, y, z);
 					if (j == 0)
 					{
 						thisTheme.bgNormal = thisColor;
