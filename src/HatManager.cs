@@ -314,7 +314,7 @@ public class HatManager : MonoBehaviour {
     }
 
 	void buyingScrollToPosition(int positionHat, float timeToScroll){
-		float destination = -((positionHat + 1) * 550f);
+		float destination = -((positionHat + 1) * sizePerSelectHat);
 		if (GameManager.instance.is2D) {
 			if (positionHat >= all2DHats.Count) {
 				positionHat = all2DHats.Count - 1;
