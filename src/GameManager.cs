@@ -934,13 +934,13 @@ public class GameManager : MonoBehaviour
             {
                 //now we're checking, 1 . second "continuee"
                 int numFailsToShow = 0;
-                if (numOfFails >= numFailsToShow && !seenAContinue && currentLevel >= minLevelForContinue && ( (float)currentCorrectTaps / currentLevel >= percentForContinue))
+                if (numOfFails >= numFailsToShow && !seenAContinue && currentLevel >= minLevelForContinue && getPercentCompleted() >= percentForContinue)
                 {
                     UIManager.instance.showContinue();
                     seenAContinue = true;
                     numOfFails = 0;
                 } //if You completed greater than 40 percent ,and have not seen a continue
-                else if (numOfFails >= minNumberOfFailsForFreeGift && currentLevel >= minLevelForFreeGift && !seenAContinue && Random.Range(0f, 1f) <= chanceForFreeGift && ((float)currentCorrectTaps / currentLevel >= percentForFreeGift))
+                else if (numOfFails >= minNumberOfFailsForFreeGift && currentLevel >= minLevelForFreeGift && !seenAContinue && Random.Range(0f, 1f) <= chanceForFreeGift && getPercentCompleted() >= percentForFreeGift)
                 {
                     UIManager.instance.showFreeGift();
                     numOfFails = 0;
